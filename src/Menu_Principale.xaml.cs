@@ -1,4 +1,3 @@
-using Generateur_Plan_Classe.Properties;
 using System.ComponentModel;
 using System.IO;
 using System.Net;
