@@ -14,7 +14,7 @@ namespace Generateur_Plan_Classe
         public string Nom = "";
         public string Prenom = "";
         /// <summary>
-        /// The full "NOM Prénom" string when editing, letting the pupil keep their own name.
+        /// The stored "NOM_Prénom" string when editing, letting the pupil keep their own name.
         /// </summary>
         string allowname = "";
         public WindowBackCall Reponse = WindowBackCall.Cancel;
@@ -50,9 +50,9 @@ namespace Generateur_Plan_Classe
                 // too, so the user sees the stored form even if it is rejected.
                 Eleve_Nom.Text = Eleve_Nom.Text.ToUpper();
                 Eleve_Prenom.Text = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(Eleve_Prenom.Text.ToLower());
-                // Must use the same "NOM Prénom" form with a single space as the entries in the
+                // Must use the same "NOM_Prénom" form, with an underscore, as the entries in the
                 // pupil list.
-                string name = Eleve_Nom.Text + " " + Eleve_Prenom.Text;
+                string name = Eleve_Nom.Text + "_" + Eleve_Prenom.Text;
                 if (DATA.Get_EleveList().Exists(str => str == name && str != allowname))
                     MessageBox.Show("Ce nom/prenom d'élève existe déjà", "Erreur", MessageBoxButton.OK, MessageBoxImage.Warning);
                 else

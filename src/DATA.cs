@@ -138,13 +138,10 @@ namespace Generateur_Plan_Classe
                 int[,] OldMatrice = LoadMatriceFromXElement(classe);
                 int Elevescount = OldMatrice.GetLength(0);
 
-                // When a class has an empty matrix, the version is set to 1.2 and the whole method
-                // returns. Classes after this one are not visited.
+                // A class with an empty matrix (no pupils yet) has nothing to sort; the next class
+                // is sorted all the same.
                 if (Elevescount == 0 || OldMatrice.GetLength(1) == 0)
-                {
-                    xmlDocument.Attribute("Version").Value = "1.2";
-                    return;
-                }
+                    continue;
 
                 // Scores are re-keyed by pupil name before sorting. After the sort, each cell can
                 // be looked up by name instead of by its old index.

@@ -259,15 +259,13 @@ namespace Generateur_Plan_Classe
                 // by its current surname.
                 DATA.Set_ElevePrenomList(name.Split('_')[0], editeur.Prenom);
                 DATA.Set_EleveNomList(name.Split('_')[0], editeur.Nom);
-                Save(true);
-                // The matrix is reloaded after saving so the grid is rebuilt from the stored
-                // state.
+                // The re-sorted matrix is loaded before saving, so the old order in memory does not
+                // overwrite it.
                 DATA.LoadMatrice();
+                Save(true);
                 GenerateListBox();
                 eleveList = DATA.Get_EleveList();
-                // Looked up with a space separator while stored entries use an underscore, so this
-                // can return -1 and clear the selection.
-                index = eleveList.IndexOf(editeur.Nom + " " + editeur.Prenom);
+                index = eleveList.IndexOf(editeur.Nom + "_" + editeur.Prenom);
                 Eleves_List.SelectedIndex = index;
             }
         }

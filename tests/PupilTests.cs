@@ -1,0 +1,102 @@
+using System;
+using Xunit;
+
+namespace Generateur_Plan_Classe.Tests
+{
+    public class PupilTests
+    {
+        // A class opened as Liste_Eleve opens it: selected, then its matrix loaded.
+        private static void OpenClass(string name)
+        {
+            DATA.Classe_Selected = name;
+            DATA.LoadMatrice();
+        }
+
+        // Liste_Eleve.Save(true).
+        private static void Save()
+        {
+            DATA.Set_ClassDateList(DATA.Classe_Selected, DateTime.Now);
+            DATA.SaveMatrice();
+            DATA.Save();
+        }
+
+        // A left or right click in the matrix: the pair's score, mirrored.
+        private static void SetScore(int i, int j, int score)
+        {
+            DATA.MatriceClasse[i, j] = score;
+            DATA.MatriceClasse[j, i] = score;
+        }
+
+        // BERNARD Anne, DUPONT Jean, MARTIN Paul, added out of order, with BERNARD–DUPONT 3,
+        // BERNARD–MARTIN -3 and DUPONT–MARTIN 1, saved and read back.
+        private static void ThreePupils(params string[] classesBefore)
+        {
+            TestData.NewDataBase();
+            DATA.Load();
+            foreach (string name in classesBefore) DATA.Add_Class(name);
+            DATA.Add_Class("6A");
+            OpenClass("6A");
+            DATA.Add_EleveList("MARTIN", "Paul");
+            DATA.Add_EleveList("DUPONT", "Jean");
+            Save();
+            SetScore(0, 1, 1);
+            DATA.Add_EleveList("BERNARD", "Anne");
+            Save();
+            SetScore(0, 1, 3);
+            SetScore(0, 2, -3);
+            Save();
+            DATA.Load();
+            OpenClass("6A");
+        }
+
+        [Fact]
+        public void AddEleve_KeepsTheListSortedAndEachScoreWithItsPair()
+        {
+            ThreePupils();
+
+            Assert.Equal(new[] { "BERNARD_Anne", "DUPONT_Jean", "MARTIN_Paul" }, DATA.Get_EleveList());
+            Assert.Equal(new[,] { { 0, 3, -3 }, { 3, 0, 1 }, { -3, 1, 0 } }, DATA.MatriceClasse);
+        }
+
+        [Fact]
+        public void DeleteEleve_InTheMiddle_KeepsTheOthersScores()
+        {
+            ThreePupils();
+
+            DATA.Delete_EleveList("DUPONT", "Jean");
+            Save();
+            DATA.Load();
+            OpenClass("6A");
+
+            Assert.Equal(new[] { "BERNARD_Anne", "MARTIN_Paul" }, DATA.Get_EleveList());
+            Assert.Equal(new[,] { { 0, -3 }, { -3, 0 } }, DATA.MatriceClasse);
+        }
+
+        [Fact]
+        public void EditEleve_AfterAClassWithNoPupils_ResortsWithTheScoresAndKeepsVersion15()
+        {
+            ThreePupils("Vide");
+
+            // The calls Liste_Eleve.Edit_Eleve makes for BERNARD Anne renamed ZOLA Anne.
+            DATA.Set_ElevePrenomList("BERNARD", "Anne");
+            DATA.Set_EleveNomList("BERNARD", "ZOLA");
+            DATA.LoadMatrice();
+            Save();
+            DATA.Load();
+            OpenClass("6A");
+
+            Assert.Equal("1.5", TestData.OnDisk().Attribute("Version").Value);
+            Assert.Equal(new[] { "DUPONT_Jean", "MARTIN_Paul", "ZOLA_Anne" }, DATA.Get_EleveList());
+            Assert.Equal(new[,] { { 0, 1, 3 }, { 1, 0, -3 }, { 3, -3, 0 } }, DATA.MatriceClasse);
+        }
+
+        [Fact]
+        public void LoadMatrice_OfAnotherSizeThanThePupils_Throws()
+        {
+            ThreePupils();
+            DATA.Classe_Data.Element("Liste").Attribute("Matrice").Value = "0,1#1,0";
+
+            Assert.Throws<RankException>(() => DATA.LoadMatrice());
+        }
+    }
+}
