@@ -843,8 +843,8 @@ namespace Generateur_Plan_Classe
 
             string[] Nbr_ligne = Data.Split('#');
             string[] Nbr_Col = Nbr_ligne[0].Split(',');
-            // The stored text must match the room's current Rangée and Colonne. A room whose size
-            // changed after saving fails to load here.
+            // The stored text must match the room's current Rangée and Colonne; a resize stores
+            // the emptied plan at the new size.
             if (Nbr_ligne.Length != Int32.Parse(salle.Attribute("Rangée").Value) || Nbr_Col.Length != Int32.Parse(salle.Attribute("Colonne").Value))
                 throw new System.RankException("La taille de la matrice ne correspond pas au nombre de rangées et/ou colonnes !");
 

@@ -536,6 +536,7 @@ namespace Generateur_Plan_Classe
                     Classe_Table[i, j] = 1;
                     ForcePlace[i, j] = -1;
                 }
+            DATA.SetPlanMatrice(Classe_Name, ForcePlace);
 
             Generate_Plan();
         }
@@ -551,6 +552,7 @@ namespace Generateur_Plan_Classe
                     Classe_Table[i, j] = 1;
                     ForcePlace[i, j] = -1;
                 }
+            DATA.SetPlanMatrice(Classe_Name, ForcePlace);
 
             Generate_Plan();
         }

@@ -245,8 +245,8 @@ namespace Generateur_Plan_Classe
             //Supprime la classe selectionée de la liste si Confirmation
             if (messageBoxResult == MessageBoxResult.Yes)
             {
-                // Unlike add and rename, this path does not call DATA.Save.
                 DATA.Delete_ClassList(((ListBoxItem)ListBox_Classe.SelectedItem).Content.ToString());
+                DATA.Save();
                 GenerateListBox();
                 // The rebuild cleared the selection, so the buttons that need a selected class are
                 // turned off again.
