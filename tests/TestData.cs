@@ -14,7 +14,7 @@ namespace Generateur_Plan_Classe.Tests
     /// </summary>
     public static class TestData
     {
-        public static string NewDataBase(string content = null)
+        public static void NewDataBase(string content = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
@@ -22,7 +22,6 @@ namespace Generateur_Plan_Classe.Tests
             DATA.xmlDocument = new XElement("DATA", new XAttribute("Version", DATA.Version));
             DATA.MatriceClasse = new int[1, 1];
             if (content != null) File.WriteAllText(DATA.DataBase, content);
-            return DATA.DataBase;
         }
 
         public static XElement OnDisk()

@@ -15,7 +15,7 @@ namespace Xceed.Wpf.Toolkit
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
             "Value", typeof(int?), typeof(IntegerUpDown),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged, CoerceValue));
+            new PropertyMetadata(null, OnValueChanged, CoerceValue));
 
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register(
             "Minimum", typeof(int), typeof(IntegerUpDown),
