@@ -159,7 +159,10 @@ namespace Generateur_Plan_Classe
 
                 // The sort uses the combined "Nom_Prenom" string, so pupils are ordered by surname
                 // first and by first name when surnames are equal.
+                List<string> OldNames = new List<string>(ElevesNames);
                 ElevesNames.Sort();
+                // Each pupil's seats and pins go to the place of its name in the sorted list.
+                RenumeroteEleves(classe, OldNames.Select(nom => ElevesNames.IndexOf(nom)).ToArray());
                 // Example: names [B, A] with old matrix [[0,3],[5,0]]. After the sort the order is
                 // [A, B] and the new matrix is [[0,5],[3,0]].
                 OldMatrice = new int[Elevescount, Elevescount];
@@ -191,6 +194,39 @@ namespace Generateur_Plan_Classe
                     Liste.Add(new XElement("Eleve", new XAttribute("Nom", Eleve.Split('_')[0]), new XAttribute("Prenom", Eleve.Split('_')[1])));
 
                 classe.Element("Liste").Attribute("Matrice").Value = newmatricexml;
+            }
+        }
+
+        /// <summary>
+        /// Re-points the pupil indexes that the Places and PlacesForcées of every Plan of a class
+        /// hold: NouvelIndex[old] is the new index, -1 for a removed pupil. Free seats (-1), seats
+        /// kept free (-2) and empty attributes stay as they are; an index that names no pupil
+        /// becomes -1.
+        /// </summary>
+        private static void RenumeroteEleves(XElement classe, int[] NouvelIndex)
+        {
+            foreach (XElement plan in classe.Element("Plans").Elements())
+            {
+                foreach (XAttribute places in new[] { plan.Attribute("Places"), plan.Attribute("PlacesForcées") })
+                {
+                    if (places.Value == "")
+                        continue;
+
+                    // Same text format as SetPlanMatrice: rows separated by '#', cells by ','.
+                    string[] lignes = places.Value.Split('#');
+                    for (int i = 0; i < lignes.Length; i++)
+                    {
+                        string[] cellules = lignes[i].Split(',');
+                        for (int j = 0; j < cellules.Length; j++)
+                        {
+                            int eleve = Int32.Parse(cellules[j]);
+                            if (eleve >= 0)
+                                cellules[j] = (eleve < NouvelIndex.Length ? NouvelIndex[eleve] : -1).ToString();
+                        }
+                        lignes[i] = string.Join(",", cellules);
+                    }
+                    places.Value = string.Join("#", lignes);
+                }
             }
         }
 
@@ -359,6 +395,8 @@ namespace Generateur_Plan_Classe
             // id is the place the new pupil takes in the sorted list. The XML element and the new
             // matrix row and column both go in at this index.
             int id = Eleves_List.IndexOf(Name + "_" + Prenom);
+            // Seats and pins at or after id now name the next pupil, so they move up by one.
+            RenumeroteEleves(Classe_Data, Enumerable.Range(0, Eleves_List.Count - 1).Select(i => i < id ? i : i + 1).ToArray());
 
             XElement newEleve = new XElement("Eleve",
                 new XAttribute("Nom", Name),
@@ -495,6 +533,8 @@ namespace Generateur_Plan_Classe
                 // The index is taken before the removal, so it is the removed pupil's former
                 // position.
                 id = Get_ClasseXelement().Element("Eleves").Elements().ToList().IndexOf(Eleve);
+                // The removed pupil's seats and pins become free; those after it move down by one.
+                RenumeroteEleves(Classe_Data, Enumerable.Range(0, Get_ClasseXelement().Element("Eleves").Elements().Count()).Select(i => i < id ? i : i == id ? -1 : i - 1).ToArray());
                 Eleve.Remove();
             }
 

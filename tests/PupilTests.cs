@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Generateur_Plan_Classe.Tests
@@ -88,6 +89,52 @@ namespace Generateur_Plan_Classe.Tests
             Assert.Equal("1.5", TestData.OnDisk().Attribute("Version").Value);
             Assert.Equal(new[] { "DUPONT_Jean", "MARTIN_Paul", "ZOLA_Anne" }, DATA.Get_EleveList());
             Assert.Equal(new[,] { { 0, 1, 3 }, { 1, 0, -3 }, { 3, -3, 0 } }, DATA.MatriceClasse);
+        }
+
+        // Saves and reads back, then checks that the first three seats of Salle0's first row name
+        // these pupils (null for a free seat), that MARTIN's pin and the seat kept free stay, and
+        // that every stored index names a pupil.
+        private static void SaveAndCheckSalle0(params string[] seats)
+        {
+            Save();
+            DATA.Load();
+            OpenClass("6A");
+            var eleves = DATA.Get_EleveList();
+            int[,] plan = DATA.LoadPlanData("Salle0"), pins = DATA.LoadForceData("Salle0");
+
+            Assert.All(plan.Cast<int>().Concat(pins.Cast<int>()), index => Assert.InRange(index, -2, eleves.Count - 1));
+            Assert.Equal(seats, new[] { 0, 1, 2 }.Select(i => plan[i, 0] < 0 ? null : eleves[plan[i, 0]]));
+            Assert.Equal(-2, plan[6, 4]);
+            Assert.Equal("MARTIN_Paul", eleves[pins[2, 0]]);
+        }
+
+        [Fact]
+        public void SeatsAndPins_FollowTheirPupilsThroughADeleteAnAddAndARename()
+        {
+            ThreePupils();
+            int[,] plan = new int[7, 5], pins = new int[7, 5];
+            for (int i = 0; i < 7; i++)
+                for (int j = 0; j < 5; j++)
+                    plan[i, j] = pins[i, j] = -1;
+            plan[0, 0] = 0;
+            plan[1, 0] = 1;
+            plan[2, 0] = 2;
+            plan[6, 4] = -2;
+            pins[2, 0] = 2;
+            DATA.SetPlanMatrice("Salle0", plan);
+            DATA.SetForceMatrice("Salle0", pins);
+
+            DATA.Delete_EleveList("BERNARD", "Anne");
+            SaveAndCheckSalle0(null, "DUPONT_Jean", "MARTIN_Paul");
+
+            DATA.Add_EleveList("ARNAUD", "Zoe");
+            SaveAndCheckSalle0(null, "DUPONT_Jean", "MARTIN_Paul");
+
+            // The calls Liste_Eleve.Edit_Eleve makes for DUPONT Jean renamed ZOLA Jean.
+            DATA.Set_ElevePrenomList("DUPONT", "Jean");
+            DATA.Set_EleveNomList("DUPONT", "ZOLA");
+            DATA.LoadMatrice();
+            SaveAndCheckSalle0(null, "ZOLA_Jean", "MARTIN_Paul");
         }
 
         [Fact]
