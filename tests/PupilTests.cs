@@ -112,10 +112,7 @@ namespace Generateur_Plan_Classe.Tests
         public void SeatsAndPins_FollowTheirPupilsThroughADeleteAnAddAndARename()
         {
             ThreePupils();
-            int[,] plan = new int[7, 5], pins = new int[7, 5];
-            for (int i = 0; i < 7; i++)
-                for (int j = 0; j < 5; j++)
-                    plan[i, j] = pins[i, j] = -1;
+            int[,] plan = RoomTests.Grid(7, 5, (i, j) => -1), pins = RoomTests.Grid(7, 5, (i, j) => -1);
             plan[0, 0] = 0;
             plan[1, 0] = 1;
             plan[2, 0] = 2;

@@ -24,7 +24,7 @@ namespace Generateur_Plan_Classe.Tests
         }
 
         // [colonne, rangée] filled with value(colonne, rangée).
-        private static int[,] Grid(int colonnes, int rangées, Func<int, int, int> value)
+        internal static int[,] Grid(int colonnes, int rangées, Func<int, int, int> value)
         {
             int[,] grid = new int[colonnes, rangées];
             for (int i = 0; i < colonnes; i++)
