@@ -50,8 +50,8 @@ namespace Generateur_Plan_Classe
         /// </summary>
         public static void Load()
         {
-            // Any failure in this block, whether reading, upgrading or saving, lands in the catch
-            // below. The catch saves whatever xmlDocument holds at that moment as the new file.
+            // Only a missing file is replaced by a new one. Any other failure, whether reading,
+            // upgrading or saving, is shown and goes up to the caller, and the file stays as it is.
             try
             {
                 // Create and load xml document
@@ -69,12 +69,17 @@ namespace Generateur_Plan_Classe
                 Save();
 
             }
-            catch (Exception)
+            catch (System.IO.FileNotFoundException)
             {
                 MessageBox.Show("Fichier PlandeClasse_DataBase.xml non trouvé, un nouveau a été généré!", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
 
                 // Save document
                 xmlDocument.Save(DataBase);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Le fichier " + DataBase + " n'a pas pu être chargé : " + ex.Message, "Erreur", MessageBoxButton.OK, MessageBoxImage.Error);
+                throw;
             }
         }
 
@@ -85,7 +90,8 @@ namespace Generateur_Plan_Classe
 
         /// <summary>
         /// Applies one upgrade step, based on the version the file had before the call. Because
-        /// every branch tests oldVersion, only one branch runs per call.
+        /// every branch tests oldVersion, only one branch runs per call; a version that no branch
+        /// knows, such as one written by a newer release, throws.
         /// </summary>
         public static void ReadapteData(string oldVersion)
         {
@@ -117,6 +123,9 @@ namespace Generateur_Plan_Classe
             {
                 xmlDocument.Attribute("Version").Value = "1.5";
             }
+
+            if (xmlDocument.Attribute("Version").Value == oldVersion)
+                throw new NotSupportedException("Version " + oldVersion + " non prise en charge");
         }
 
         /// <summary>
@@ -278,12 +287,12 @@ namespace Generateur_Plan_Classe
         /// <returns>List string of the class name list</returns>
         public static List<string> Get_ClassList()
         {
-            // Keyed by creation date, so two classes with the same Date value make Add throw.
-            Dictionary<DateTime, string> dictionnary = new Dictionary<DateTime, string>();
+            // A list of (date, name) pairs, so two classes may have the same Date value.
+            List<KeyValuePair<DateTime, string>> dictionnary = new List<KeyValuePair<DateTime, string>>();
             List<string> ListeClasse = new List<string>();
             List<XElement> Classes = xmlDocument.Elements().ToList();
             foreach (XElement Classe in Classes)
-                dictionnary.Add(Convert.ToDateTime(Classe.Attribute("Date").Value), Classe.Attribute("Nom").Value);
+                dictionnary.Add(new KeyValuePair<DateTime, string>(Convert.ToDateTime(Classe.Attribute("Date").Value), Classe.Attribute("Nom").Value));
 
             List<KeyValuePair<DateTime, string>> pairs = dictionnary.ToList();
             // Newest class first, since pair2 is compared against pair1.
@@ -485,16 +494,19 @@ namespace Generateur_Plan_Classe
         /// </summary>
         /// <param name="OldName">Old student name</param>
         /// <param name="NewName">New student name</param>
-        public static void Set_EleveNomList(string OldName, string NewName)
+        /// <param name="Prenom">Student firstname</param>
+        public static void Set_EleveNomList(string OldName, string NewName, string Prenom)
         {
-            XElement Classe = Get_ClasseXelement().Descendants("Eleve").FirstOrDefault(el => el.Attribute("Nom") != null && el.Attribute("Nom").Value == OldName);
+            XElement Classe = Get_ClasseXelement().Descendants("Eleve").FirstOrDefault(el => el.Attribute("Nom") != null && el.Attribute("Nom").Value == OldName && el.Attribute("Prenom").Value == Prenom);
             if (Classe != null)
             {
                 Classe.Attribute("Nom").Value = NewName;
             }
             // A rename can change alphabetical order, so every class is sorted again together with
-            // its matrix.
+            // its matrix: the matrix in memory is stored first and loaded back in the new order.
+            SaveMatrice();
             SortEleveList();
+            LoadMatrice();
         }
 
         /// <summary>
@@ -502,16 +514,18 @@ namespace Generateur_Plan_Classe
         /// </summary>
         /// <param name="Name">Student name</param>
         /// <param name="NewPrenom">Student new firstname</param>
-        public static void Set_ElevePrenomList(string Name, string NewPrenom)
+        /// <param name="OldPrenom">Student current firstname</param>
+        public static void Set_ElevePrenomList(string Name, string NewPrenom, string OldPrenom)
         {
-            // The pupil is found by surname only, so the first pupil with that Nom gets the new
-            // first name.
-            XElement Classe = Get_ClasseXelement().Descendants("Eleve").FirstOrDefault(el => el.Attribute("Nom") != null && el.Attribute("Nom").Value == Name);
+            // The pupil is found by surname and first name, since pupils may share a surname.
+            XElement Classe = Get_ClasseXelement().Descendants("Eleve").FirstOrDefault(el => el.Attribute("Nom") != null && el.Attribute("Nom").Value == Name && el.Attribute("Prenom").Value == OldPrenom);
             if (Classe != null)
             {
                 Classe.Attribute("Prenom").Value = NewPrenom;
             }
+            SaveMatrice();
             SortEleveList();
+            LoadMatrice();
         }
 
         /// <summary>

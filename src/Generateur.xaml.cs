@@ -220,7 +220,10 @@ namespace Generateur_Plan_Classe
                 if (!_booked.Contains(index))
                 {
                     var _BestPosition = GetBestPosition(index, Newplace);
-                    Newplace[_BestPosition.Key, _BestPosition.Value] = (index);
+                    // The (0,0) fallback is taken only when that seat is switched on and free;
+                    // with no such seat left, the pupil stays unseated.
+                    if (Classe_Table[_BestPosition.Key, _BestPosition.Value] != 0 && Newplace[_BestPosition.Key, _BestPosition.Value] == -1)
+                        Newplace[_BestPosition.Key, _BestPosition.Value] = (index);
                 }
                 list.Remove(Nom);
             }
@@ -567,8 +570,8 @@ namespace Generateur_Plan_Classe
             int Colonne = (int)_sender.GetValue(Grid.ColumnProperty);
 
 
-            // Toggles between 1 (on) and 0 (off). The visibility of the shape and the label is
-            // flipped to match.
+            // Toggles between 1 (on) and 0 (off). The visibility of the shape is flipped to match;
+            // the label stays shown, as Generate_Plan leaves it for a switched-off desk.
             Classe_Table[Colonne, Rangée] = (Classe_Table[Colonne, Rangée] + 1) % 2;
 
 
@@ -578,7 +581,7 @@ namespace Generateur_Plan_Classe
             }
             foreach (TextBlock x in ((_sender.Child as Canvas).Children).OfType<TextBlock>())
             {
-                x.Visibility = (x.IsVisible) ? Visibility.Hidden : Visibility.Visible;
+                x.Visibility = Visibility.Visible;
             }
         }
         private void TableTemplate_MouseRightButtonUp(object sender, MouseButtonEventArgs e)

@@ -256,13 +256,13 @@ namespace Generateur_Plan_Classe
             if (editeur.Reponse == WindowBackCall.OK)
             {
                 // The first name is updated before the surname because both calls locate the pupil
-                // by its current surname.
-                DATA.Set_ElevePrenomList(name.Split('_')[0], editeur.Prenom);
-                DATA.Set_EleveNomList(name.Split('_')[0], editeur.Nom);
-                // The re-sorted matrix is loaded before saving, so the old order in memory does not
-                // overwrite it.
-                DATA.LoadMatrice();
+                // by its current surname and first name.
+                DATA.Set_ElevePrenomList(name.Split('_')[0], editeur.Prenom, name.Split('_')[1]);
+                DATA.Set_EleveNomList(name.Split('_')[0], editeur.Nom, editeur.Prenom);
                 Save(true);
+                // The matrix is reloaded after saving so the grid is rebuilt from the stored
+                // state.
+                DATA.LoadMatrice();
                 GenerateListBox();
                 eleveList = DATA.Get_EleveList();
                 index = eleveList.IndexOf(editeur.Nom + "_" + editeur.Prenom);
@@ -337,14 +337,15 @@ namespace Generateur_Plan_Classe
             int i = (int)rectangle.GetValue(Grid.ColumnProperty);    // Index de la colonne
             int j = (int)rectangle.GetValue(Grid.RowProperty);    // Index de la ligne
             
-            // Resets headers to Transparent rather than their original alternating colours.
+            // Resets headers to their alternating colours: header k (grid row or column k) is
+            // AliceBlue when k - 1 is even, as GenerateMatrix colours them.
             rectangle.Stroke = new SolidColorBrush(Colors.Transparent);
             IEnumerable<TextBlock> relatedTextBlocks = Eleve_Matrice.Children.OfType<TextBlock>()
                 .Where(t => (int)t.GetValue(Grid.ColumnProperty) == i || (int)t.GetValue(Grid.RowProperty) == j);
 
             foreach (TextBlock textBlock in relatedTextBlocks)
             {
-                textBlock.Background = new SolidColorBrush(Colors.Transparent);
+                textBlock.Background = new SolidColorBrush((Math.Max((int)textBlock.GetValue(Grid.RowProperty), (int)textBlock.GetValue(Grid.ColumnProperty)) - 1) % 2 == 0 ? Colors.AliceBlue : Colors.White);
             }
         }
 

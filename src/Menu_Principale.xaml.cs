@@ -50,15 +50,15 @@ namespace Generateur_Plan_Classe
             string UrlDL = "https://updates.example/Generateur_Plan_Classe/archive/master.zip";
 
             //Ouature du lien 
-            WebClient client = new WebClient();
             string NoteContent;
             // Any failure to download the note is treated as having no connection, and the update
             // check stops quietly.
             try
             {
-                Stream stream = client.OpenRead(UrlUpdate);
-                StreamReader reader = new StreamReader(stream);
-                NoteContent = reader.ReadToEnd();
+                using (WebClient client = new WebClient())
+                using (Stream stream = client.OpenRead(UrlUpdate))
+                using (StreamReader reader = new StreamReader(stream))
+                    NoteContent = reader.ReadToEnd();
             }
             //Annulation de la fonction si pas de connection a internet
             catch
@@ -75,9 +75,9 @@ namespace Generateur_Plan_Classe
 
             //isole la version a partir du "V" dans le fichier texte
             int i = 0;
-            // Copies characters up to the first space, so "V1.4.2 notes" gives "1.4.2"; a version
-            // with no space after it runs past the end and throws.
-            while (Base[i] != ' ')
+            // Copies characters up to the first space or line break, or to the end of the note, so
+            // "V1.4.2 notes" gives "1.4.2".
+            while (i < Base.Length && !char.IsWhiteSpace(Base[i]))
             {
                 NewVersion += Base[i];
                 i++;

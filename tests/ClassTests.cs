@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Generateur_Plan_Classe.Tests
@@ -35,6 +36,11 @@ namespace Generateur_Plan_Classe.Tests
             DATA.Save();
             DATA.Load();
             Assert.Equal(new[] { "6A" }, DATA.Get_ClassList());
+
+            // Two classes of the same date are both listed.
+            DATA.Add_Class("5B");
+            DATA.Set_ClassDateList("5B", new DateTime(2020, 1, 1));
+            Assert.Equal(new[] { "5B", "6A" }, DATA.Get_ClassList().OrderBy(nom => nom));
         }
     }
 }

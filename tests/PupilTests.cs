@@ -74,21 +74,22 @@ namespace Generateur_Plan_Classe.Tests
         }
 
         [Fact]
-        public void EditEleve_AfterAClassWithNoPupils_ResortsWithTheScoresAndKeepsVersion15()
+        public void EditEleve_AfterAClassWithNoPupils_RenamesOnlyThatPupilWithItsScoresAndKeepsVersion15()
         {
             ThreePupils("Vide");
+            // A second BERNARD, added and not yet saved.
+            DATA.Add_EleveList("BERNARD", "Alice");
 
-            // The calls Liste_Eleve.Edit_Eleve makes for BERNARD Anne renamed ZOLA Anne.
-            DATA.Set_ElevePrenomList("BERNARD", "Anne");
-            DATA.Set_EleveNomList("BERNARD", "ZOLA");
-            DATA.LoadMatrice();
+            // The calls Liste_Eleve.Edit_Eleve makes for BERNARD Anne renamed ZOLA Anna.
+            DATA.Set_ElevePrenomList("BERNARD", "Anna", "Anne");
+            DATA.Set_EleveNomList("BERNARD", "ZOLA", "Anna");
             Save();
             DATA.Load();
             OpenClass("6A");
 
             Assert.Equal("1.5", TestData.OnDisk().Attribute("Version").Value);
-            Assert.Equal(new[] { "DUPONT_Jean", "MARTIN_Paul", "ZOLA_Anne" }, DATA.Get_EleveList());
-            Assert.Equal(new[,] { { 0, 1, 3 }, { 1, 0, -3 }, { 3, -3, 0 } }, DATA.MatriceClasse);
+            Assert.Equal(new[] { "BERNARD_Alice", "DUPONT_Jean", "MARTIN_Paul", "ZOLA_Anna" }, DATA.Get_EleveList());
+            Assert.Equal(new[,] { { 0, 0, 0, 0 }, { 0, 0, 1, 3 }, { 0, 1, 0, -3 }, { 0, 3, -3, 0 } }, DATA.MatriceClasse);
         }
 
         // Saves and reads back, then checks that the first three seats of Salle0's first row name
@@ -128,9 +129,8 @@ namespace Generateur_Plan_Classe.Tests
             SaveAndCheckSalle0(null, "DUPONT_Jean", "MARTIN_Paul");
 
             // The calls Liste_Eleve.Edit_Eleve makes for DUPONT Jean renamed ZOLA Jean.
-            DATA.Set_ElevePrenomList("DUPONT", "Jean");
-            DATA.Set_EleveNomList("DUPONT", "ZOLA");
-            DATA.LoadMatrice();
+            DATA.Set_ElevePrenomList("DUPONT", "Jean", "Jean");
+            DATA.Set_EleveNomList("DUPONT", "ZOLA", "Jean");
             SaveAndCheckSalle0(null, "ZOLA_Jean", "MARTIN_Paul");
         }
 

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Linq;
 using Xunit;
@@ -18,6 +20,23 @@ namespace Generateur_Plan_Classe.Tests
             Assert.Contains("non trouvé", MessageBox.LastText);
             Assert.Equal("1.5", TestData.OnDisk().Attribute("Version").Value);
             Assert.Empty(DATA.Get_ClassList());
+        }
+
+        [Fact]
+        public void Load_UnreadableFileOrUnknownVersion_ThrowsAndLeavesTheFileAsItIs()
+        {
+            foreach (string content in new[] { "<DATA Version=\"1.5\"><Classe", "<DATA Version=\"9.9\"><Classe Nom=\"6A\"/></DATA>" })
+            {
+                TestData.NewDataBase(content);
+
+                // Run aside, so that a load that never ends fails instead of hanging the tests.
+                Task load = Task.Run(DATA.Load);
+                Assert.Same(load, Task.WhenAny(load, Task.Delay(10000)).Result);
+
+                Assert.NotNull(load.Exception);
+                Assert.Contains("n'a pas pu être chargé", MessageBox.LastText);
+                Assert.Equal(content, File.ReadAllText(DATA.DataBase));
+            }
         }
 
         [Fact]
