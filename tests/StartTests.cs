@@ -23,7 +23,7 @@ namespace Generateur_Plan_Classe.Tests
         }
 
         [Fact]
-        public void Load_UnreadableFileOrUnknownVersion_ThrowsAndLeavesTheFileAsItIs()
+        public async Task Load_UnreadableFileOrUnknownVersion_ThrowsAndLeavesTheFileAsItIs()
         {
             foreach (string content in new[] { "<DATA Version=\"1.5\"><Classe", "<DATA Version=\"9.9\"><Classe Nom=\"6A\"/></DATA>" })
             {
@@ -31,7 +31,7 @@ namespace Generateur_Plan_Classe.Tests
 
                 // Run aside, so that a load that never ends fails instead of hanging the tests.
                 Task load = Task.Run(DATA.Load);
-                Assert.Same(load, Task.WhenAny(load, Task.Delay(10000)).Result);
+                Assert.Same(load, await Task.WhenAny(load, Task.Delay(10000)));
 
                 Assert.NotNull(load.Exception);
                 Assert.Contains("n'a pas pu être chargé", MessageBox.LastText);
