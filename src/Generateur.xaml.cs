@@ -220,9 +220,8 @@ namespace Generateur_Plan_Classe
                 if (!_booked.Contains(index))
                 {
                     var _BestPosition = GetBestPosition(index, Newplace);
-                    // The (0,0) fallback is taken only when that seat is switched on and free;
-                    // with no such seat left, the pupil stays unseated.
-                    if (Classe_Table[_BestPosition.Key, _BestPosition.Value] != 0 && Newplace[_BestPosition.Key, _BestPosition.Value] == -1)
+                    // With no free switched-on seat left, the pupil stays unseated.
+                    if (_BestPosition.Key != -1)
                         Newplace[_BestPosition.Key, _BestPosition.Value] = (index);
                 }
                 list.Remove(Nom);
@@ -233,7 +232,7 @@ namespace Generateur_Plan_Classe
         }
 
         /// <summary>
-        /// Returns the free, switched-on cell with the lowest cost. If no cell qualifies, (0,0) is
+        /// Returns the free, switched-on cell with the lowest cost. If no cell qualifies, (-1,-1) is
         /// returned.
         /// </summary>
         private KeyValuePair<int, int> GetBestPosition(int indexEleveToAdd, int[,] Plan)
@@ -244,7 +243,7 @@ namespace Generateur_Plan_Classe
             // about 7.81.
             double _MaxDist = Math.Sqrt(_Max_R * _Max_R + _Max_C * _Max_C);//Distance Maximal
 
-            KeyValuePair<int, int> _Point = new KeyValuePair<int, int>(0, 0);
+            KeyValuePair<int, int> _Point = new KeyValuePair<int, int>(-1, -1);
             double Value = 9999999f;
 
             for (int i = 0; i < _Max_R; i++)
